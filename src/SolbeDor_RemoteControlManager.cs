@@ -1,0 +1,87 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Linq;
+
+
+
+
+/// <summary>
+/// Spawns colour markers at the left controller, sets their alpha, or removes them all.
+/// </summary>
+public class SolbeDor_RemoteControlManager : MonoBehaviour {
+
+	[SerializeField]
+	private GameObject colorMarkerPrefab;
+	private GameObject _colorMarker;
+	public GameObject leftController;
+
+	public List<GameObject> allColorMarkerList;
+	private GameObject[] tempArray;
+	public colorMarkerManager[] allColorMarkerArray;
+	private colorMarkerManager _marker;
+
+	public bool spawn;
+	public bool clear;
+
+	void Update () {
+
+		// Each flag is reset after use, so setting it triggers one call.
+		if (spawn) {
+			SpawnColorMarker ();
+			spawn = false;
+		}
+
+		if(clear){
+			ClearJumboMarkers();
+			clear = false;
+		}
+
+	}
+
+
+	public void SpawnColorMarker(){
+
+		_colorMarker = GameObject.Instantiate (colorMarkerPrefab);
+		_colorMarker.name = "colorMarker";
+		_colorMarker.transform.position = leftController.transform.position;
+		_colorMarker.transform.rotation = gameObject.transform.rotation;
+		allColorMarkerList.Add (_colorMarker);
+	}
+
+
+
+	public void ChangeAlpha(float newAlpha){
+
+		tempArray = allColorMarkerList.ToArray ();
+
+		for (int i = 0; i < allColorMarkerList.Count; i++) {
+
+			// Every marker must carry a colorMarkerManager.
+			_marker = tempArray [i].GetComponent<colorMarkerManager> ();
+			_marker.alpha = newAlpha;
+
+		}
+
+	}
+
+
+	public void ClearJumboMarkers(){
+
+		// Copying first lets the list be cleared before the objects are destroyed.
+		tempArray = allColorMarkerList.ToArray ();
+
+		allColorMarkerList.Clear ();
+
+		foreach (GameObject markerObject in tempArray) {
+
+			Destroy (markerObject);
+
+		}
+
+	}
+
+
+
+
+
+}
