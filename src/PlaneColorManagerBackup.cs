@@ -409,7 +409,7 @@ public class PlaneColorManagerBackup: MonoBehaviour
 				break;
 			}
 
-			F1 = time - timeArray [i] - alpha * Mathf.Sqrt(Vector3.Dot(markerPos - positionArray [currentIndex],markerPos - positionArray [currentIndex]));
+			F1 = time - timeArray [i] - alpha * Mathf.Sqrt(Vector3.Dot(markerPos - positionArray [i],markerPos - positionArray [i]));
 			F2 = time - timeArray [i-1] - alpha *  Mathf.Sqrt(Vector3.Dot(markerPos - positionArray [i-1],markerPos - positionArray [i-1]));
 
 			if (Mathf.Abs (F1) < Mathf.Abs (F2)) 

@@ -4,10 +4,11 @@ using UnityEngine;
 
 
 /// <summary>
-/// Component whose lifecycle methods are empty; attaching it does nothing.
+/// Sits on each colour marker: applies alpha to its Renderer's material colour, keeping r, g and b.
 /// </summary>
 public class SolbeDor_ColorMarkerManager : MonoBehaviour {
 
+	public float alpha = 1;
 
 	// Use this for initialization
 	void Start () {
@@ -16,6 +17,8 @@ public class SolbeDor_ColorMarkerManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	
+		Color markerColor = GetComponent<Renderer> ().material.color;
+		markerColor.a = alpha;
+		GetComponent<Renderer> ().material.color = markerColor;
 	}
 }

@@ -17,8 +17,8 @@ public class SolbeDor_JumboTronManager : MonoBehaviour {
 
 	public List<GameObject> allColorMarkerList;
 	private GameObject[] tempArray;
-	public colorMarkerManager[] allColorMarkerArray;
-	private colorMarkerManager _marker;
+	public SolbeDor_ColorMarkerManager[] allColorMarkerArray;
+	private SolbeDor_ColorMarkerManager _marker;
 
 	public bool spawn;
 	public bool clear;
@@ -57,7 +57,7 @@ public class SolbeDor_JumboTronManager : MonoBehaviour {
 
 		for (int i = 0; i < allColorMarkerList.Count; i++) {
 
-			_marker = tempArray [i].GetComponent<colorMarkerManager> ();
+			_marker = tempArray [i].GetComponent<SolbeDor_ColorMarkerManager> ();
 			_marker.alpha = newAlpha;
 
 		}

@@ -253,7 +253,7 @@ public class SolbeDor_PathAndChargeManager : MonoBehaviour {
 
 		MakeUserPathArrays (_userPath);
 
-		allPathList.Add (new PathClass (_path,timeArray,positionArray,velocityArray,accelerationArray));
+		allPathList.Add (new PathClass (userPath,timeArray,positionArray,velocityArray,accelerationArray));
 
 	}
 

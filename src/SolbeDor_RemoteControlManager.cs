@@ -17,8 +17,8 @@ public class SolbeDor_RemoteControlManager : MonoBehaviour {
 
 	public List<GameObject> allColorMarkerList;
 	private GameObject[] tempArray;
-	public colorMarkerManager[] allColorMarkerArray;
-	private colorMarkerManager _marker;
+	public SolbeDor_ColorMarkerManager[] allColorMarkerArray;
+	private SolbeDor_ColorMarkerManager _marker;
 
 	public bool spawn;
 	public bool clear;
@@ -56,8 +56,8 @@ public class SolbeDor_RemoteControlManager : MonoBehaviour {
 
 		for (int i = 0; i < allColorMarkerList.Count; i++) {
 
-			// Every marker must carry a colorMarkerManager.
-			_marker = tempArray [i].GetComponent<colorMarkerManager> ();
+			// Every marker must carry a SolbeDor_ColorMarkerManager.
+			_marker = tempArray [i].GetComponent<SolbeDor_ColorMarkerManager> ();
 			_marker.alpha = newAlpha;
 
 		}

@@ -1,0 +1,82 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The stand-in's scene is one for the whole process.
+[assembly: CollectionBehavior (DisableTestParallelization = true)]
+
+/// <summary>
+/// Loads the scene as the engine does and sets the private [SerializeField] fields as the
+/// inspector does.
+/// </summary>
+static class SceneHelper {
+
+	public static void SetField (object target, string name, object value) {
+		target.GetType ().GetField (name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue (target, value);
+	}
+
+	public static object GetField (object target, string name) {
+		return target.GetType ().GetField (name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue (target);
+	}
+
+	public static void Frames (int count) {
+		for (int i = 0; i < count; i++) {
+			Scene.RunFrame ();
+		}
+	}
+
+	public static Texture2D Texture (Component plane) {
+		return plane.GetComponent<Renderer> ().material.mainTexture;
+	}
+
+	// A new scene with a started path manager: vertical dipole of length 1, 20 samples.
+	public static SolbeDor_PathAndChargeManager PathManager () {
+		Scene.Clear ();
+		GameObject chargePrefab = Scene.NewPrefab ();
+		chargePrefab.tag = "ptCharge";
+		chargePrefab.AddComponent<ptChargeManager> ();
+		GameObject primitivePathPrefab = Scene.NewPrefab ();
+		primitivePathPrefab.AddComponent<PrimitivePathController> ();
+
+		SolbeDor_PathAndChargeManager manager = new GameObject ().AddComponent<SolbeDor_PathAndChargeManager> ();
+		manager.verticleBool = true;
+		manager.arrayResolution = 20;
+		manager.dipoleLength = 1;
+		manager.maxPosArrayLength = 300;
+		SetField (manager, "chargePrefab", chargePrefab);
+		SetField (manager, "primitivePathPrefab", primitivePathPrefab);
+		Scene.RunFrame ();
+		return manager;
+	}
+
+	// A dipole path and one charge on it, playing; it moves from the next frame on.
+	public static ptChargeManager MovingCharge (SolbeDor_PathAndChargeManager manager) {
+		manager.test = true;
+		Scene.RunFrame ();
+		manager.testSpawn = true;
+		Scene.RunFrame ();
+		manager.RemotePlayCharge ();
+		return manager.allPtChargeArray [0];
+	}
+
+	// An 8 by 8 field plane at z = 1 over a charge on a dipole of length 2, loaded by its
+	// loadFlag in the frame this returns after; the first pass has seen no move yet.
+	public static T LoadedPlane<T> (string loadFlag, Action<T> configure = null) where T : MonoBehaviour, new () {
+		SolbeDor_PathAndChargeManager manager = PathManager ();
+		manager.dipoleLength = 2;
+		GameObject planeObject = new GameObject ();
+		planeObject.transform.position = new Vector3 (0, 0, 1);
+		planeObject.AddComponent<Renderer> ();
+		T plane = planeObject.AddComponent<T> ();
+		(string, object)[] inspector = { ("meshResolution", 8), ("resolution", 8), ("pixelMultiplier", 1f), ("alpha", 0.5f), ("toogleCoulomb", true), ("S", 1f), ("V", 1f), ("colorScalar", 0.8f), ("firstPass", true), ("GO", true) };
+		foreach ((string name, object value) in inspector) {
+			typeof (T).GetField (name)?.SetValue (plane, value);
+		}
+		configure?.Invoke (plane);
+		MovingCharge (manager);
+		SetField (plane, loadFlag, true);
+		Scene.RunFrame ();
+		return plane;
+	}
+}
