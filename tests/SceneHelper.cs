@@ -61,7 +61,7 @@ static class SceneHelper {
 	}
 
 	// An 8 by 8 field plane at z = 1 over a charge on a dipole of length 2, loaded by its
-	// loadFlag in the frame this returns after; the first pass has seen no move yet.
+	// loadFlag in the last frame run; the plane has not yet seen the charge move.
 	public static T LoadedPlane<T> (string loadFlag, Action<T> configure = null) where T : MonoBehaviour, new () {
 		SolbeDor_PathAndChargeManager manager = PathManager ();
 		manager.dipoleLength = 2;
