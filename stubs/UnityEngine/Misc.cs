@@ -16,10 +16,7 @@ namespace UnityEngine {
 
 	[AttributeUsage (AttributeTargets.Field)]
 	public class HeaderAttribute : Attribute {
-		public readonly string header;
-
 		public HeaderAttribute (string header) {
-			this.header = header;
 		}
 	}
 
