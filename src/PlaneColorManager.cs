@@ -249,6 +249,7 @@ public class PlaneColorManager: MonoBehaviour
 			allEvalueArray = new float[meshResolution * meshResolution];
 			maxEValueArray = new float[timeArray.Length];
 			minEValueArray = new float[timeArray.Length];
+			maxCounter = 0;
 
 		}
 
@@ -333,7 +334,7 @@ public class PlaneColorManager: MonoBehaviour
 			// current frame is used.
 			if (retTimeCounter < 3) 
 			{
-				retIndex = currentIndex;
+				retTimeCounter = currentIndex;
 				break;
 			}
 
@@ -348,8 +349,7 @@ public class PlaneColorManager: MonoBehaviour
 
 		}
 
-		// This overwrites the early-exit assignment, so retIndex always equals retTimeCounter
-		// after the loop.
+		// On the early exit retTimeCounter holds the current frame.
 		retIndex = retTimeCounter;
 
 		curlyr = markerPos - positionArray [retIndex];

@@ -296,6 +296,7 @@ public class PlaneColorManagerBackup: MonoBehaviour
 			allEvalueArray = new float[resolution * resolution];
 			maxEValueArray = new float[timeArray.Length];
 			minEValueArray = new float[timeArray.Length];
+			maxCounter = 0;
 
 		}
 

@@ -237,6 +237,7 @@ public class PlaneColorManagerFlip: MonoBehaviour
 			maxEValueArray = new float[timeArray.Length];
 			minEValueArray = new float[timeArray.Length];
 			flipBookZValues = new Dictionary<int, float[]>();
+			maxCounter = 0;
 			// One row per recorded frame. Each row holds meshResolution² intensities, indexed as
 			// in SetEMaxMinFlipBook.
 			flipBookNestedArray = new float[timeArray.Length,meshResolution * meshResolution];
@@ -341,7 +342,7 @@ public class PlaneColorManagerFlip: MonoBehaviour
 			// Near the start of the recording, the current frame stands in as the emission frame.
 			if (retTimeCounter < 3) 
 			{
-				retIndex = currentIndex;
+				retTimeCounter = currentIndex;
 				break;
 			}
 

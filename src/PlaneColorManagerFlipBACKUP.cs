@@ -184,6 +184,7 @@ public int spot3;
             maxEValueArray = new float[timeArray.Length];
             minEValueArray = new float[timeArray.Length];
             flipBookZValues = new Dictionary<int, float[]>();
+            maxCounter = 0;
         }
 	}
 	private void SetEMaxMin(){
@@ -250,9 +251,9 @@ public int spot3;
 		// This walks back from the current step until t - t_k - alpha*|r - x_k| changes sign
 		// between neighbouring samples, which brackets the retarded time.
 		while (F1*F2 > 0) {
-			// Below index 3 the search stops and uses the step it has reached.
+			// Below index 3 the search stops and uses the current step.
 			if(retTimeCounter < 3){
-				retIndex = currentIndex;
+				retTimeCounter = currentIndex;
 				break;
 			}
 			F1 = time - timeArray [retTimeCounter] - alpha * Mathf.Sqrt (Vector3.Dot ((markerPos - positionArray [retTimeCounter]), (markerPos - positionArray [retTimeCounter])));

@@ -213,8 +213,8 @@ public class SolbeDor_PathAndChargeManager : MonoBehaviour {
 
 
 	/// <summary>
-	/// Appends the hand-traced path first, if there is one, then replaces all charges with one per
-	/// stored path.
+	/// Stores the hand-traced path first, if there is one, in place of any earlier entry for it, then
+	/// replaces all charges with one per stored path.
 	/// </summary>
 	public void SpawnPtCharges(){
 
@@ -315,6 +315,7 @@ public class SolbeDor_PathAndChargeManager : MonoBehaviour {
 			// Trimmed before it is stored, so the path keeps the shortened arrays.
 			TrimArrays ();
 
+			allPathList.RemoveAll (p => p.pathGameObject == path);
 			allPathList.Add (new PathClass (path,timeArray,positionArray,velocityArray,accelerationArray));
 
 		}

@@ -248,6 +248,7 @@ public class planeColorManagerBackup2 : MonoBehaviour {
 			minEValueArray = new float[timeArray.Length];
 
 			flipBookZValues = new Dictionary<int,float[]> ();
+			maxCounter = 0;
 
 			flipBookNestedArray = new float[timeArray.Length,(meshResolution*meshResolution)];
 
@@ -331,9 +332,9 @@ public class planeColorManagerBackup2 : MonoBehaviour {
 		// Walks back until (t - t') - alpha·|r - x(t')| changes sign between neighbouring samples.
 		while (F1 * F2 > 0) {
 
-			// Below index 3 the search stops, and retIndex ends as that low counter.
+			// Below index 3 the search stops, and retIndex ends as the current index.
 			if (retTimeCounter < 3) {
-				retIndex = currentIndex;
+				retTimeCounter = currentIndex;
 				break;
 			}
 

@@ -62,6 +62,13 @@ public class FieldPlaneTests {
 		Frames (1);
 		Assert.False (plane.TESTDICT);
 		Assert.Equal (plane.flipBookNestedArray [4, 7], plane.debugZValues [7]);
+
+		// Reloading the arrays starts the first pass over.
+		plane.poop = true;
+		Frames (1);
+		plane.firstPass = true;
+		Frames (20);
+		Assert.False (plane.firstPass);
 	}
 
 	[Fact]

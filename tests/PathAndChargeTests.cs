@@ -79,6 +79,9 @@ public class PathAndChargeTests {
 		// Index 0 keeps the forward difference, the rest are backward differences over 0.2 s.
 		Assert.Equal (new[] { 10f, 20, 60 }, trimmed.acclerationArray.Select (a => a.x), new Tolerance ());
 		Assert.Same (trimmed.positionArray, manager.allPtChargeArray [0].positionArray);
+		manager.SpawnPtCharges ();
+		Assert.Single (manager.allPathList);
+		Assert.Single (manager.allPtChargeArray);
 
 		manager.SpawnStaticPtCharge ();
 		PathClass whole = manager.allPathList [1];
