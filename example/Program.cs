@@ -2,24 +2,9 @@
 // user sets the inspector flags and presses the remote's buttons.
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 
-// The prefabs, kept out of the scene.
-GameObject chargePrefab = Scene.NewPrefab ();
-chargePrefab.tag = "ptCharge";
-chargePrefab.AddComponent<ptChargeManager> ();
-GameObject primitivePathPrefab = Scene.NewPrefab ();
-primitivePathPrefab.AddComponent<PrimitivePathController> ();
-
-SolbeDor_PathAndChargeManager manager = new GameObject ().AddComponent<SolbeDor_PathAndChargeManager> ();
-manager.verticleBool = true;
-manager.arrayResolution = 20;
-manager.dipoleLength = 1;
-manager.maxPosArrayLength = 300;
-// The inspector sets the private [SerializeField] fields.
-typeof (SolbeDor_PathAndChargeManager).GetField ("chargePrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue (manager, chargePrefab);
-typeof (SolbeDor_PathAndChargeManager).GetField ("primitivePathPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue (manager, primitivePathPrefab);
+SolbeDor_PathAndChargeManager manager = MainScene.Load ();
 
 GameObject planeObject = new GameObject ();
 planeObject.transform.position = new Vector3 (0, 0, 1);

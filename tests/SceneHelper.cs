@@ -30,22 +30,10 @@ static class SceneHelper {
 		return plane.GetComponent<Renderer> ().material.mainTexture;
 	}
 
-	// A new scene with a started path manager: vertical dipole of length 1, 20 samples.
+	// A new main scene, as the example loads it, with its path manager started.
 	public static SolbeDor_PathAndChargeManager PathManager () {
 		Scene.Clear ();
-		GameObject chargePrefab = Scene.NewPrefab ();
-		chargePrefab.tag = "ptCharge";
-		chargePrefab.AddComponent<ptChargeManager> ();
-		GameObject primitivePathPrefab = Scene.NewPrefab ();
-		primitivePathPrefab.AddComponent<PrimitivePathController> ();
-
-		SolbeDor_PathAndChargeManager manager = new GameObject ().AddComponent<SolbeDor_PathAndChargeManager> ();
-		manager.verticleBool = true;
-		manager.arrayResolution = 20;
-		manager.dipoleLength = 1;
-		manager.maxPosArrayLength = 300;
-		SetField (manager, "chargePrefab", chargePrefab);
-		SetField (manager, "primitivePathPrefab", primitivePathPrefab);
+		SolbeDor_PathAndChargeManager manager = MainScene.Load ();
 		Scene.RunFrame ();
 		return manager;
 	}
