@@ -400,7 +400,8 @@ public class PlaneColorManagerBackup: MonoBehaviour
 		time = timeArray [currentIndex];
 
 		// Walks back from the current frame and takes the first i where |F_i| < |F_{i-1}|, the
-		// point where the residual stops shrinking.
+		// point where the residual stops shrinking. Without one the current frame is used.
+		retIndex = currentIndex;
 		for (int i = currentIndex; i > 0; i--) 
 		{
 			// With fewer than two frames recorded, the current frame serves as the emission frame.

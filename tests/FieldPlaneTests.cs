@@ -168,6 +168,11 @@ public class FieldPlaneTests {
 			b--;
 		}
 		Assert.Equal (Math.Abs (F [b]) < Math.Abs (F [b + 1]) ? b : b + 1, plane.retIndex);
+
+		// When the charge wraps to frame 0, no earlier pixel's sample is kept.
+		plane.currentIndex = 0;
+		plane.CalculateEandBFull (pixel);
+		Assert.Equal (0, plane.retIndex);
 	}
 
 	[Fact]
