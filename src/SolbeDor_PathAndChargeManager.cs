@@ -151,13 +151,11 @@ public class SolbeDor_PathAndChargeManager : MonoBehaviour {
 
 		if (verticleBool) {
 			for (int i = 0; i < arrayResolution; i++) {
-				float dp = (float)1.0;
-
-				timeArray [i] = (float)i * dt;
+				timeArray [i] = i * dt;
 
 				x = 0;
 				y = 0;
-				z = dipoleLength * Mathf.Cos ((float)i * dt);
+				z = dipoleLength * Mathf.Cos (i * dt);
 
 				// The (x, z, y) order puts this oscillation on world Y and the horizontal one on
 				// world Z.
@@ -165,7 +163,7 @@ public class SolbeDor_PathAndChargeManager : MonoBehaviour {
 
 				x = 0;
 				y = 0;
-				z = -1 *dipoleLength * Mathf.Sin ((float)i*dt);
+				z = -1 *dipoleLength * Mathf.Sin (i*dt);
 
 				velocityArray [i] = new Vector3 (x, z, y);
 
@@ -181,19 +179,17 @@ public class SolbeDor_PathAndChargeManager : MonoBehaviour {
 
 		if (horizontalBool) {
 			for (int i = 0; i < arrayResolution; i++) {
-				float dp = (float)1.0;
-
-				timeArray [i] = (float)i * dt;
+				timeArray [i] = i * dt;
 
 				x = 0;
 				z = 0;
-				y = dipoleLength * Mathf.Cos ((float)i * dt);
+				y = dipoleLength * Mathf.Cos (i * dt);
 
 				positionArray [i] = origin + new Vector3 (x, z, y);
 
 				x = 0;
 				z = 0;
-				y = -1 *dipoleLength * Mathf.Sin ((float)i*dt);
+				y = -1 *dipoleLength * Mathf.Sin (i*dt);
 
 				velocityArray [i] = new Vector3 (x, z, y);
 
@@ -417,28 +413,24 @@ public class SolbeDor_PathAndChargeManager : MonoBehaviour {
 			for (int i = 0; i < trimArrayTime.Length; i++) {
 				trimArrayTime [i] = timeArray [i * 2];
 			}	
-			timeArray = new float[trimArrayTime.Length];
 			timeArray = trimArrayTime;
 
 
 			for (int i = 0; i < trimArrayPos.Length; i++) {
 				trimArrayPos [i] = positionArray [i * 2];
 			}
-			positionArray = new Vector3[trimArrayPos.Length];
 			positionArray = trimArrayPos;
 
 
 			for (int i = 0; i < trimArrayVel.Length; i++) {
 				trimArrayVel [i] = velocityArray [i * 2];
 			}
-			velocityArray = new Vector3[trimArrayVel.Length];
 			velocityArray = trimArrayVel;
 
 
 			for (int i = 0; i < trimArrayAcc.Length; i++) {
 				trimArrayAcc [i] = accelerationArray [i * 2];
 			}
-			accelerationArray = new Vector3[trimArrayAcc.Length];
 			accelerationArray = trimArrayAcc;
 
 
