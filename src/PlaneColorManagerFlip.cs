@@ -248,11 +248,9 @@ public class PlaneColorManagerFlip: MonoBehaviour
 			// Assumes velocityArray and accelerationArray have the same length.
 			for (int index = 0; index < velocityArrayAbs.Length; index++)
 			{
-				float testfloat = velocityArray [index].magnitude;
-				velocityArrayAbs [index] = testfloat;
+				velocityArrayAbs [index] = velocityArray [index].magnitude;
 
-				float testfloat2 = accelerationArray [index].magnitude;
-				accelerationArrayAbs [index] = testfloat2;
+				accelerationArrayAbs [index] = accelerationArray [index].magnitude;
 
 
 			}
@@ -296,10 +294,8 @@ public class PlaneColorManagerFlip: MonoBehaviour
 			}
 		}
 
-		float[] tempArray = new float[allEvalueArray.Length];
-		tempArray = allEvalueArray;
 		// Dictionary.Add throws if the same frame index is precomputed twice.
-		flipBookZValues.Add(currentIndex,tempArray);
+		flipBookZValues.Add(currentIndex,allEvalueArray);
 
 		// One extremum per pass. The global range is set once the pass count equals the frame
 		// count.

@@ -212,7 +212,7 @@ public class planeColorManagerBackup2 : MonoBehaviour {
 
 		// For example, localScale.x 1, meshResolution 64 and pixelMultiplier 1 give 10/64 =
 		// 0.15625 per pixel.
-		pixelScale = (transform.localScale.x / (float)meshResolution)*10*pixelMultiplier; //TENX SCALAR IS TEMP
+		pixelScale = (transform.localScale.x / meshResolution)*10*pixelMultiplier; //TENX SCALAR IS TEMP
 
 		// The origin sits half a width toward +x and half a height toward -y; pixels step toward
 		// -x and +y from there. The division is integer, so a resolution of 65 uses 32.
@@ -258,10 +258,8 @@ public class planeColorManagerBackup2 : MonoBehaviour {
 
 
 			for (int i = 0; i < velocityArrayAbs.Length; i++) {
-				float Aa = velocityArray [i].magnitude;
-				velocityArrayAbs [i] = Aa;
-				float Bb = accelerationArray[i].magnitude;
-				accelerationArrayAbs [i] = Bb;
+				velocityArrayAbs [i] = velocityArray [i].magnitude;
+				accelerationArrayAbs [i] = accelerationArray[i].magnitude;
 			}
 
 			// Max speed 2 and target 0.5 give alpha 0.25, so alpha times speed never exceeds the
