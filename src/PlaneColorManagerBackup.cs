@@ -212,9 +212,6 @@ public class PlaneColorManagerBackup: MonoBehaviour
 	{
 		// Example: localScale.x 2 and resolution 100 give pixelScale 0.2.
 		pixelScale = (transform.localScale.x/resolution)*10f;
-		float originx = transform.position.x-pixelScale*(resolution/2);
-		float originy = transform.position.y-pixelScale*(resolution/2);
-		float originz = transform.position.z;
 		// The grid is anchored at the pixelOrigin object's position, so pixelOrigin must be
 		// assigned before Start.
 		axisOrigin = pixelOrigin.transform.position;
